@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DestroyScript : MonoBehaviour {
+
+	public void DestroyGameObject(){
+		Destroy(gameObject);
+	}
+}
