@@ -132,9 +132,6 @@ public static class Program
 		case "scan":
 			target.SendMessage("ReSetTracker");
 			break;
-		default:
-			Console.WriteLine("commands: wait SECONDS, escape, swipe DY, tap, found, lost, video URL ID, model URL ID, scan");
-			break;
 		}
 	}
 
