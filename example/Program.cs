@@ -18,8 +18,9 @@ public static class Program
 		string shown = null;
 		while (Application.loadedLevel == 0)
 		{
-			if (State() != shown)
-				Console.WriteLine(shown = State());
+			string state = State();
+			if (state != shown)
+				Console.WriteLine(shown = state);
 			Run();
 		}
 		BuildMain();
@@ -144,7 +145,7 @@ public static class Program
 			return "level 0 | frame " + (shown ? shown.name : "none") + " | animation " + OnOff(video.GetComponent<LoadAnimation2>().enabled);
 		}
 		string menu = string.Join(" | ", new[] { "MenuMain", "PushGround", "ButtonScan", "BttonCameria" }
-			.Select(name => name + " " + (GameObject.Find(name) ? GameObject.Find(name).transform.position.ToString() : "off")));
+			.Select(name => name + " " + (GameObject.Find(name) is GameObject placed ? placed.transform.position.ToString() : "off")));
 		int copies = GameObject.Find("Models").transform.Cast<Transform>().Count(t => t.name == "MainModel(Clone)");
 		Transform content = GameObject.Find("Content").transform;
 		VideoPlaybackBehaviour player = content.GetComponentInChildren<VideoPlaybackBehaviour>();
