@@ -68,13 +68,16 @@ public static class Program
 		clickSlip.ButtonScan = buttonScan;
 		clickSlip.BttonCameria = bttonCameria;
 
-		Place("Directional light", 0f, 3f);
+		GameObject light = Place("Directional light", 0f, 3f);
+		light.SetActive(false);
 		GameObject models = Place("Models", 0f, 0f);
 		GameObject spawn = Place("ModelSpawn", 0.5f, 0.2f, models);
 		spawn.transform.localScale = new Vector3(2f, 2f, 2f);
 		InstantiateScripts instantiate = spawn.AddComponent<InstantiateScripts>();
 		instantiate.MainModel = Place("MainModel", 0f, 0f, models);
-		spawn.AddComponent<VideoController>().Instantiate = instantiate;
+		VideoController controller = spawn.AddComponent<VideoController>();
+		controller.Instantiate = instantiate;
+		controller.Video = light;
 
 		AnimationsManager animations = Place("ARCamera", 0f, 1f).AddComponent<AnimationsManager>();
 		GameObject target = Place("ImageTarget", 0f, 0f);

@@ -81,8 +81,8 @@ public class CloudRecoTrackableEventHandlerVideoModel : MonoBehaviour, ITrackabl
 	
 		private void OnTrackingLost ()
 		{
-				// FalseVisAble is set only once a model has been shown, so only then does loss
-				// tear down content, stop downloads and restart recognition.
+				// FalseVisAble is set only once a video or model has been shown, so only then does
+				// loss tear down content, stop downloads and restart recognition.
 				if (FalseVisAble) {
 						FalseVisAble = false;
 						ReSetTracker ();
@@ -144,6 +144,7 @@ public class CloudRecoTrackableEventHandlerVideoModel : MonoBehaviour, ITrackabl
 		public void stopAllTask ()
 		{
 				StopAllCoroutines ();
+				primiteOneDown = true;
 		}
 	
 		IEnumerator initVideo (string URL, string id)
@@ -159,10 +160,11 @@ public class CloudRecoTrackableEventHandlerVideoModel : MonoBehaviour, ITrackabl
 						// Playback starts 0.8 s later through Invoke by method name, so renaming
 						// playInvoke breaks it without a compile error.
 						Invoke ("playInvoke", 0.8f);
+						FalseVisAble = true;
 				} else {
 						WWW video = null;
 						// Only one download runs at a time. The flag is cleared here and set again
-						// once the download finishes.
+						// once the download finishes or is stopped; a request meanwhile is dropped.
 						if (primiteOneDown) {
 								video = new WWW (URL);
 								primiteOneDown = false;
@@ -170,6 +172,9 @@ public class CloudRecoTrackableEventHandlerVideoModel : MonoBehaviour, ITrackabl
 								enableTrackerFinder (false);
 								LostTrackerControl (false);
 								
+						}
+						if (null == video) {
+								yield break;
 						}
 						while (!video.isDone) {
 								
@@ -191,7 +196,10 @@ public class CloudRecoTrackableEventHandlerVideoModel : MonoBehaviour, ITrackabl
 								setProgressUIState (false);
 				
 								byte[] tempModelBytes = video.bytes;
-								CreateModelFile (Application.persistentDataPath, id + ".m4v", tempModelBytes, tempModelBytes.Length);
+								// A failed download caches nothing, so a later request downloads again.
+								if (null == video.error) {
+										CreateModelFile (Application.persistentDataPath, id + ".m4v", tempModelBytes, tempModelBytes.Length);
+								}
 								// Tracking may have changed during the download. Content is
 								// attached only if the target is still seen; otherwise the dialog
 								// is shown and recognition restarts.
@@ -205,6 +213,7 @@ public class CloudRecoTrackableEventHandlerVideoModel : MonoBehaviour, ITrackabl
 												setProgressUIState (false);
 												Invoke ("playInvoke", 0.8f);
 												SetVideoToAgmenObjec ();
+												FalseVisAble = true;
 										}
 										setDialogActive (false);
 								} else {
@@ -224,6 +233,7 @@ public class CloudRecoTrackableEventHandlerVideoModel : MonoBehaviour, ITrackabl
 						setProgressUIState (false);
 						SetVideoToAgmenObjec ();
 						Invoke ("playInvoke", 0.8f);
+						FalseVisAble = true;
 				} else {
 						WWW vdieoModel = null;
 						if (primiteOneDown) {
@@ -233,6 +243,9 @@ public class CloudRecoTrackableEventHandlerVideoModel : MonoBehaviour, ITrackabl
 								enableTrackerFinder (false);
 								LostTrackerControl (false);
 				
+						}
+						if (null == vdieoModel) {
+								yield break;
 						}
 						while (!vdieoModel.isDone) {
 								LoadPro = ((int)(vdieoModel.progress * 100)) % 100 + "%";
@@ -250,7 +263,9 @@ public class CloudRecoTrackableEventHandlerVideoModel : MonoBehaviour, ITrackabl
 								setProgressUIState (false);
 				
 								byte[] tempModelBytes = vdieoModel.bytes;
-								CreateModelFile (Application.persistentDataPath, id + ".m4v", tempModelBytes, tempModelBytes.Length);
+								if (null == vdieoModel.error) {
+										CreateModelFile (Application.persistentDataPath, id + ".m4v", tempModelBytes, tempModelBytes.Length);
+								}
 						
 								if (NOW_STATE == TrackableBehaviour.Status.DETECTED ||
 										NOW_STATE == TrackableBehaviour.Status.TRACKED ||
@@ -262,6 +277,7 @@ public class CloudRecoTrackableEventHandlerVideoModel : MonoBehaviour, ITrackabl
 												setProgressUIState (false);
 												Invoke ("playInvoke", 0.8f);
 												SetVideoToAgmenObjec ();
+												FalseVisAble = true;
 										}
 										setDialogActive (false);
 								} else {
@@ -322,6 +338,9 @@ public class CloudRecoTrackableEventHandlerVideoModel : MonoBehaviour, ITrackabl
 								LostTrackerControl (false);
 				
 						}
+						if (null == boundle) {
+								yield break;
+						}
 						while (!boundle.isDone) {
 								LoadPro = ((int)(boundle.progress * 100)) % 100 + "%";
 								Debug.Log (LoadPro);
@@ -336,7 +355,9 @@ public class CloudRecoTrackableEventHandlerVideoModel : MonoBehaviour, ITrackabl
 								setProgressUIState (false);
 								
 								byte[] tempModelBytes = boundle.bytes;
-								CreateModelFile (Application.persistentDataPath, id + ".unity3d", tempModelBytes, tempModelBytes.Length);
+								if (null == boundle.error) {
+										CreateModelFile (Application.persistentDataPath, id + ".unity3d", tempModelBytes, tempModelBytes.Length);
+								}
 						
 								if (NOW_STATE == TrackableBehaviour.Status.DETECTED ||
 										NOW_STATE == TrackableBehaviour.Status.TRACKED ||

@@ -5,9 +5,13 @@ public class VideoController : MonoBehaviour
 	public GameObject Video;
 	private void Start()
 	{
-		// Spawn the model copy before switching on the scene light.
+		// Spawn the model copy before switching on the scene light. Find sees only active objects, so
+		// an inactive light comes from the scene's Video field.
 		this.Instantiate.InstantiateGameObject();
-		this.Video = GameObject.Find("Directional light");
+		if (this.Video == null)
+		{
+			this.Video = GameObject.Find("Directional light");
+		}
 		this.Video.SetActive(true);
 	}
 	private void Update()

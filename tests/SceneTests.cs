@@ -92,7 +92,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void StartCopiesModelBesideSpawnerAndLeavesLightOn()
+	public void StartCopiesModelBesideSpawnerAndSwitchesLightOn()
 	{
 		Transform spawner = GameObject.Find("ModelSpawn").transform;
 		Transform copy = Assert.Single(spawner.parent.Cast<Transform>(), t => t.name == "MainModel(Clone)");
@@ -144,7 +144,7 @@ public class ContentTests
 	}
 
 	[Fact]
-	public void DownloadedVideoPlaysOnFoundTarget()
+	public void DownloadedVideoPlaysOnFoundTargetUntilLost()
 	{
 		Program.Command("video " + Url("clip", "frames") + " 7");
 		WaitUntil(() => UnderTarget.Length > 0);
@@ -156,6 +156,25 @@ public class ContentTests
 		Assert.True(Player.isPlaying);
 		Assert.Equal(Path.Combine(folder, "7.m4v"), Player.loadedFile);
 		Assert.False(Recognising);
+		Program.Command("lost");
+		Assert.Empty(UnderTarget);
+		Assert.True(Recognising);
+	}
+
+	[Fact]
+	public void FailedOrStoppedDownloadLeavesTheNextOneToDownload()
+	{
+		Program.Command("video " + Url("clip") + " 7");
+		WaitUntil(() => !GameObject.Find("ProgressUI"));
+		Url("clip", "frames");
+		Program.Command("model " + Url("cube", "Cube") + " 9");
+		WaitUntil(() => UnderTarget.Length > 0);
+		Program.Command("video " + Url("clip") + " 7");
+		Program.Command("lost");
+		Program.Command("found");
+		Program.Command("video " + Url("clip") + " 7");
+		WaitUntil(() => UnderTarget.Length > 0);
+		Assert.Equal("frames", File.ReadAllText(Path.Combine(folder, "7.m4v")));
 	}
 
 	[Fact]
