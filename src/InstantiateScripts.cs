@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 public class InstantiateScripts : MonoBehaviour
 {
@@ -6,8 +5,8 @@ public class InstantiateScripts : MonoBehaviour
 	public void InstantiateGameObject()
 	{
 		// Copy becomes a sibling with this object's pose and local scale.
-		GameObject gameObject = UnityEngine.Object.Instantiate(this.MainModel, base.transform.position, base.transform.rotation) as GameObject;
-		gameObject.transform.parent = base.transform.parent;
-		gameObject.transform.localScale = base.transform.localScale;
+		GameObject copy = Instantiate(this.MainModel, transform.position, transform.rotation) as GameObject;
+		copy.transform.parent = transform.parent;
+		copy.transform.localScale = transform.localScale;
 	}
 }
