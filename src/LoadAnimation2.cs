@@ -15,15 +15,15 @@ public class LoadAnimation2 : MonoBehaviour
 	{
 		Resources.UnloadUnusedAssets();
 		GC.Collect();
-		UnityEngine.Object[] array = Resources.LoadAll("Open", typeof(Texture2D));
-		this.PicAnimation = new Texture[array.Length];
-		array.CopyTo(this.PicAnimation, 0);
+		UnityEngine.Object[] textures = Resources.LoadAll("Open", typeof(Texture2D));
+		this.PicAnimation = new Texture[textures.Length];
+		textures.CopyTo(this.PicAnimation, 0);
 	}
 	private void Update()
 	{
 		this.time += Time.deltaTime;
 		// At 20 fps a frame is due every 0.05 s.
-		if ((double)this.time >= 1.0 / (double)this.fps)
+		if (this.time >= 1.0 / this.fps)
 		{
 			this.nowFram++;
 			this.time = 0f;
@@ -31,7 +31,7 @@ public class LoadAnimation2 : MonoBehaviour
 			{
 				// Clamping keeps the last texture showing until StopLoad disables this component.
 				this.nowFram = this.PicAnimation.Length;
-				base.Invoke("StopLoad", 0.1f);
+				Invoke("StopLoad", 0.1f);
 			}
 		}
 		// nowFram counts shown frames; zero draws nothing.
@@ -42,6 +42,6 @@ public class LoadAnimation2 : MonoBehaviour
 	}
 	private void StopLoad()
 	{
-		base.GetComponent<LoadAnimation2>().enabled = false;
+		GetComponent<LoadAnimation2>().enabled = false;
 	}
 }
